@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace submit
+{
+	public class RevVer : MonoBehaviour
+	{
+	}
+}
