@@ -82,7 +82,7 @@ namespace zenvitra
                         OnButtonDown();
                         mTouchId = (int)touchPos[i].z;
                         // Locks the touch to this button so other input handling can skip it.
-                        InputManager.I.setLock(mTouchId);
+                        InputManager.I.setLock(mTouchId, true);
                         break;
                     }
                 }

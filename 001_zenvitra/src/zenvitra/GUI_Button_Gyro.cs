@@ -40,7 +40,7 @@ namespace zenvitra
             // The ON button enables the gyro and the OFF button disables it.
             GravityControllerKnob.setActiveGyro(isOnButton);
 
-            Sound.SE.PlayByOrder(Sound.SEList.GUI_TOUCH);
+            Sound.SE.PlayByOrder(Sound.SEList.GUI_TOUCH, Vector3.zero);
 
         }
     }

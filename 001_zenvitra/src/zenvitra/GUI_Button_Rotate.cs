@@ -40,7 +40,7 @@ namespace zenvitra
             // Reverse control is the inverse of this button's state.
             GravityControllerKnob.setReverseControll(!isOnButton);
 
-            Sound.SE.PlayByOrder(Sound.SEList.GUI_TOUCH);
+            Sound.SE.PlayByOrder(Sound.SEList.GUI_TOUCH, Vector3.zero);
 
         }
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Sound;
 
 namespace zenvitra
 {
@@ -63,7 +62,7 @@ namespace zenvitra
             sptRenderer.sprite = volumeSprite[value];
 
 
-            Sound.SE.PlayByOrder(Sound.SEList.GUI_TOUCH);
+            Sound.SE.PlayByOrder(Sound.SEList.GUI_TOUCH, Vector3.zero);
 
         }
     }

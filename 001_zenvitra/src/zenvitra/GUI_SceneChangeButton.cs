@@ -15,7 +15,7 @@ namespace zenvitra
                 return;
             }
 
-            Sound.SE.PlayByOrder(Sound.SEList.GUI_TOUCH);
+            Sound.SE.PlayByOrder(Sound.SEList.GUI_TOUCH, Vector3.zero);
 
             // The protect layer is dropped only after the scene change is requested.
             SceneManager.SceneChange(nexstScene);

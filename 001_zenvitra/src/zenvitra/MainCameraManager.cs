@@ -131,7 +131,7 @@ namespace zenvitra
 			}
 
 			STAGE_STATE state = Singleton<StageManager>.I.getNowStageState();
-			if( state != STAGE_STATE.PLAY && state != STAGE_STATE.READY ) {
+			if( state != STAGE_STATE.PLAY && state != STAGE_STATE.START ) {
 				return;
 			}
 
@@ -161,7 +161,7 @@ namespace zenvitra
 			}
 
 			STAGE_STATE state = Singleton<StageManager>.I.getNowStageState();
-			if( state == STAGE_STATE.READY ) {
+			if( state == STAGE_STATE.START ) {
 				// 超絶有名なズームイン演出だ
 				if( CargoGenerator.StartTime <= 0 ) {
 					return;

@@ -109,7 +109,7 @@ namespace zenvitra
 				return;
 			}
 			
-			if(Singleton<StageManager>.I.getNowStageState() == STAGE_STATE.ZERO)
+			if(Singleton<StageManager>.I.getNowStageState() == STAGE_STATE.START)
 			{
 				return;
 			}
@@ -324,7 +324,7 @@ namespace zenvitra
 			{
 				this.mLatestGimmick = null;
 				
-				if(Singleton<StageManager>.I.getNowStageState() != STAGE_STATE.ZERO)
+				if(Singleton<StageManager>.I.getNowStageState() != STAGE_STATE.START)
 				{
 				 	Sound.SE.PlayByOrder( Sound.SEList.MINECART_IMPACT, this.transform.position, -1 );
 				}
@@ -345,7 +345,7 @@ namespace zenvitra
 				this.mLatestGimmick = col.gameObject;
 				this.mLatestGimmickTimer.mTimeCnt = 0;
 				
-				if(Singleton<StageManager>.I.getNowStageState() != STAGE_STATE.ZERO)
+				if(Singleton<StageManager>.I.getNowStageState() != STAGE_STATE.START)
 				{
 				 	Sound.SE.PlayByOrder(	Sound.SEList.GIMMICK_LANDING,
 				 							this.transform.position,

@@ -144,7 +144,7 @@ namespace zenvitra
 		
 		private void Init_Clear(){
 			
-			Singleton<GUI_WindowManager>.I.CreateWindow(ResultWindowItem, Vector2.one*50, Vector2.one*50);
+			Singleton<GUI_WindowManager>.I.CreateWindow(ResultWindowItem, Vector2.one*50, Vector2.one*50, null);
 
 			// The screen may sleep again 10 s after the result window opens.
 			StartCoroutine("allowSleep");
