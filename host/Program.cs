@@ -105,6 +105,25 @@ namespace Host
                     Lift(0);
                     Frame();
                     break;
+                case "press":
+                {
+                    Vector2 at = Point(a, ref i);
+                    Hold(a.Length > i ? int.Parse(a[i]) : 0, at);
+                    Frame();
+                    break;
+                }
+                case "move":
+                {
+                    int finger = a.Length > 3 ? int.Parse(a[3]) : 0;
+                    Touch t = held.Find(h => h.fingerId == finger);
+                    Hold(finger, t.position + new Vector2(F(a[1]), F(a[2])));
+                    Frame();
+                    break;
+                }
+                case "release":
+                    if (a.Length > 1) Lift(int.Parse(a[1])); else held.Clear();
+                    Frame();
+                    break;
                 case "drag":
                 case "flick":
                 {
@@ -252,7 +271,7 @@ namespace Host
             {
                 AudioSource src = p.GetComponent<AudioSource>();
                 plays.TryGetValue(src, out int seen);
-                if (src.isPlaying || src.playCount != seen) played.Add(p.name.Replace("(Clone)", ""));
+                if ((src.isPlaying && src.volume > 0) || src.playCount != seen) played.Add(p.name.Replace("(Clone)", ""));
                 plays[src] = src.playCount;
             }
             sb.Append(" se=" + List(played));

@@ -48,6 +48,12 @@ namespace Tests
         /// <summary>Commands that go on from the stage select into a stage in PLAY.</summary>
         public const string ToPlay = "tap StartButton\nframes 70\nframes 180\n";
 
+        /// <summary>Saves a value as an earlier run would have (ints and strings).</summary>
+        public void SetPref(string key, object value)
+        {
+            File.AppendAllText(Prefs, (value is int ? "i" : "s") + "\t" + key + "\t" + value + "\n");
+        }
+
         public void Dispose() { File.Delete(Prefs); }
     }
 }

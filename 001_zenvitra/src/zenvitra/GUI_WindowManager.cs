@@ -39,6 +39,7 @@ namespace zenvitra
 		{
 			for(int i=transform.childCount-1; i>=0; --i)
 			{
+				transform.GetChild(i).gameObject.SetActive(false);
 				Destroy(transform.GetChild(i).gameObject);
 			}
 			WindowList.Clear ();
