@@ -238,6 +238,7 @@ namespace Host
         {
             if (v is float f) return f.ToString("0.###", CultureInfo.InvariantCulture);
             if (v is Object o) return o ? o.name : "null";
+            if (v is System.Collections.IDictionary d) return string.Join(",", d.Keys.Cast<object>().Select(k => k + "=" + d[k]));
             return v == null ? "null" : v.ToString();
         }
     }
