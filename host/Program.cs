@@ -68,9 +68,13 @@ namespace Host
 
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
+        /// <summary>An object by name or path; "NAME#N" is the N-th active object of that name, from 0.</summary>
         static GameObject Find(string name)
         {
-            GameObject go = GameObject.Find(name);
+            string[] nth = name.Split('#');
+            GameObject go = nth.Length == 2
+                ? EngineHost.SceneObjects().Where(g => g.name == nth[0] && g.activeInHierarchy).ElementAtOrDefault(int.Parse(nth[1]))
+                : GameObject.Find(name);
             if (go == null) throw new ArgumentException("no object " + name);
             return go;
         }
@@ -201,6 +205,11 @@ namespace Host
                         wheel.isGrounded = a[3] == "1";
                     }
                     break;
+                case "ios":
+                    if (a[1] == "headphones") Device.HostSetHeadphonePlugged(int.Parse(a[2]));
+                    else if (a[1] == "music") Device.HostSetMusicPlaying(int.Parse(a[2]));
+                    else Device.HostSetVolume(F(a[2]));
+                    break;
                 case "show":
                     Console.WriteLine("show: " + Show(Find(a[1]), a[2], a[3]));
                     break;
@@ -230,6 +239,8 @@ namespace Host
                 if (f != null) return Format(f.GetValue(c));
                 PropertyInfo p = t.GetProperty(member, all);
                 if (p != null) return Format(p.GetValue(c));
+                MethodInfo m = t.GetMethod(member, all, null, Type.EmptyTypes, null);
+                if (m != null) return Format(m.Invoke(c, null));
             }
             throw new ArgumentException(component + " has no " + member);
         }
@@ -241,6 +252,14 @@ namespace Host
             if (v is System.Collections.IDictionary d) return string.Join(",", d.Keys.Cast<object>().Select(k => k + "=" + d[k]));
             return v == null ? "null" : v.ToString();
         }
+    }
+
+    /// <summary>What the iOS device reports through the plugin's stand-in (stubs/ios).</summary>
+    static class Device
+    {
+        [System.Runtime.InteropServices.DllImport("__Internal")] public static extern void HostSetHeadphonePlugged(int plugged);
+        [System.Runtime.InteropServices.DllImport("__Internal")] public static extern void HostSetMusicPlaying(int playing);
+        [System.Runtime.InteropServices.DllImport("__Internal")] public static extern void HostSetVolume(float volume);
     }
 
     /// <summary>The line of state printed after each command, and what the bridge and the browser were asked since.</summary>

@@ -18,7 +18,7 @@ namespace Tests
             {
                 play.Run(Play.ToStageSelect + "tap StartButton\nframes 70\nshow Minecart Rigidbody isKinematic\nframes 180\nshow Minecart Rigidbody isKinematic\n" +
                          "message DebugManager ForceTimeUp\nframes 1\nshow AlertScreen Animator bools\nframes 60\nframes 60\nframes 60\nframes 60\nframes 60\n" +
-                         "show Minecart Transform localScale\n");
+                         "show Minecart Transform localScale\nframes 90\n");
                 string[] s = play.States;
                 Assert.Contains("state=START", s[3]);
                 Assert.Contains("ui_telop_gamestart_w_d_01", s[3]);
@@ -29,7 +29,8 @@ namespace Tests
                 Assert.Contains("state=OUT_FX", s[12]);
                 Assert.Contains("death_shining_w_b_01", s[12]);
                 Assert.Contains("state=OUT ", s[14]);
-                Assert.Contains("windows=[GameOverWindow] music=[] se=[ui_telop_gameover_w_b_01,fx_spark_noise_w_a_01_lp]", s[14]);
+                Assert.Contains("windows=[GameOverWindow] music=[m01_stage_neon_intro_loop_sus] se=[ui_telop_gameover_w_b_01,fx_spark_noise_w_a_01_lp]", s[14]);
+                Assert.Contains("music=[] se=[fx_spark_noise_w_a_01_lp]", play.Last);
             }
         }
 

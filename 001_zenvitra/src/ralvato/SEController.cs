@@ -139,12 +139,12 @@ namespace ralvato
 				else
 				{
 
-					// With an interval set, a new play starts only while the current one is
-					// playing and has run at least IntervalSec. Otherwise the request is dropped
+					// With an interval set, a new play starts once the current one has run at
+					// least IntervalSec, or when none is playing. Otherwise the request is dropped
 					// and null is returned.
 					if (player.IntervalSec > 0f)
 					{
-						if (player.IsPlaying() && player.PlayTime >= player.IntervalSec)
+						if (!player.IsPlaying() || player.PlayTime >= player.IntervalSec)
 						{
 							player.PlayByOrder(position, id);
 							return new Handle(player.id);
