@@ -300,7 +300,7 @@ namespace Host
 
         public static IEnumerable<string> Since()
         {
-            var lines = EngineHost.BridgeLog.Skip(bridgeSeen).Select(c => "bridge: " + c)
+            var lines = EngineHost.BridgeLog.Skip(bridgeSeen).Select(c => "bridge: " + c.Replace("\n", "\\n"))
                 .Concat(EngineHost.OpenedUrls.Skip(urlSeen).Select(u => "url: " + u)).ToList();
             bridgeSeen = EngineHost.BridgeLog.Count;
             urlSeen = EngineHost.OpenedUrls.Count;

@@ -1008,7 +1008,7 @@ namespace ralvato
 
 			private SEPlayer HasNext()
 			{
-				return circleQueue[(current + 1) % maxSize];
+				return circleQueue[current % maxSize];
 			}
 			#endregion
 
