@@ -205,6 +205,15 @@ namespace Host
                         wheel.isGrounded = a[3] == "1";
                     }
                     break;
+                case "body":
+                {
+                    Transform t = Find(a[1]).transform;
+                    var v = new Vector3(F(a[3]), F(a[4]), F(a[5]));
+                    if (a[2] == "position") t.position = v;
+                    else if (a[2] == "rotation") t.eulerAngles = v;
+                    else t.GetComponent<Rigidbody>().velocity = v;
+                    break;
+                }
                 case "ios":
                     if (a[1] == "headphones") Device.HostSetHeadphonePlugged(int.Parse(a[2]));
                     else if (a[1] == "music") Device.HostSetMusicPlaying(int.Parse(a[2]));
@@ -249,7 +258,10 @@ namespace Host
         {
             if (v is float f) return f.ToString("0.###", CultureInfo.InvariantCulture);
             if (v is Object o) return o ? o.name : "null";
+            if (v is ValueType && v.GetType().Namespace == "UnityEngine" && v.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(ValueType))
+                return string.Join(",", v.GetType().GetFields().Select(f => f.Name + "=" + Format(f.GetValue(v))));
             if (v is System.Collections.IDictionary d) return string.Join(",", d.Keys.Cast<object>().Select(k => k + "=" + d[k]));
+            if (v is System.Collections.IList list) return "[" + string.Join("; ", list.Cast<object>().Select(Format)) + "]";
             return v == null ? "null" : v.ToString();
         }
     }
