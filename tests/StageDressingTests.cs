@@ -75,7 +75,7 @@ namespace Tests
                          "show StageMask Transform localPosition\nshow PlayerSpawner MeshRenderer enabled\nshow Player(Clone) Transform position\n" +
                          "show CargoGuide Transform position\nshow Sankaku SpriteRenderer color\nframes 15\nshow Sankaku Transform localPosition\n" +
                          "trigger enter Arrow1 Minecart\nframes 1\nshow Sankaku SpriteRenderer color\ntrigger enter Arrow1 Minecart\n" +
-                         "show LayerManager LayerManager Layer\nshow Fade(Clone) Transform position\n");
+                         "show LayerManager LayerManager Layer\nshow item_get_checkpoint_w_a_01 AudioSource playCount\n");
                 string[] s = play.Shown;
                 Assert.Equal(new[] { "False", "True", "(0.0, 2.0, 0.0)" }, s.Take(3));
                 Assert.Equal(new[] { "(-0.0, 0.0, 60.0)", "RGBA(1.00, 1.00, 1.00, 0.32)", "RGBA(0.68, 0.68, 0.68, 1.00)", "7", "12", "InGameGUI", "7",
@@ -83,7 +83,7 @@ namespace Tests
                     "RGBA(1.00, 1.00, 1.00, 1.00)", "(0.1, 0.0, 0.0)", "RGBA(1.00, 0.80, 0.00, 1.00)" }, s.Skip(4).Take(15));
                 Assert.StartsWith("(", s[3]);
                 Assert.NotEqual("(0.0, 0.0, 50.0)", s[3]);
-                Assert.Equal(1, play.Lines.Count(l => l.Contains("se=[item_get_checkpoint_w_a_01")));
+                Assert.Equal("1", s[20]);
                 Assert.Contains("Ground=8,CollisionGimmick=9,NotCollisionGimmick=10,SafetyArea=11", s[19]);
             }
         }
