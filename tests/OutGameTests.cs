@@ -88,6 +88,18 @@ namespace Tests
         }
 
         [Fact]
+        public void MouseButtonShowsItsPressAndTapsOnRelease()
+        {
+            using (var play = new Play())
+            {
+                play.Run(Play.ToStageSelect + Play.ToPlay + "press ResetButton\nshow ResetButton Transform localScale\nrelease\n" +
+                         "show ResetButton Transform localScale\nframes 1\n");
+                Assert.Equal(new[] { "(0.9, 0.9, 0.9)", "(1.0, 1.0, 1.0)" }, play.Shown);
+                Assert.Contains("state=START time=180.0 cargo=0", play.Last);
+            }
+        }
+
+        [Fact]
         public void InputTracksFlickDirectionsPinchesAndGestures()
         {
             using (var play = new Play())

@@ -112,6 +112,7 @@ namespace Tests
             Assert.True(Physics2D.GetIgnoreLayerCollision(1, 0));
             Assert.False(Physics.GetIgnoreLayerCollision(0, 2));
             Object.Destroy(go);
+            EngineHost.Frame(0);
         }
     }
 }
