@@ -5,7 +5,8 @@ namespace zenvitra
     /// <summary>
     /// Keeps a fast body from passing through the ground between two physics steps: when the way
     /// from the last position to the new one is blocked, the body is put back at the blocking
-    /// point and stopped. updateOldPosition starts the way anew after the body was moved by hand.
+    /// point and stopped; a kinematic body is moved on purpose and left alone. updateOldPosition
+    /// starts the way anew after the body was moved by hand.
     /// </summary>
     [RequireComponent(typeof(Rigidbody))]
     public class RigidbodyCollisionAssister : MonoBehaviour
@@ -24,7 +25,7 @@ namespace zenvitra
         {
             Vector3 move = transform.position - mOldPosition;
             RaycastHit hit;
-            if (move.magnitude > 0f && Physics.Raycast(mOldPosition, move, out hit, move.magnitude, mGroundMask))
+            if (!rigidbody.isKinematic && move.magnitude > 0f && Physics.Raycast(mOldPosition, move, out hit, move.magnitude, mGroundMask))
             {
                 transform.position = hit.point;
                 rigidbody.velocity = Vector3.zero;
