@@ -133,7 +133,7 @@ namespace Tests
 
                 play.Run(Play.ToStageSelect + "show ui_touch_bottun_w_e_01 AudioSource volume\nframes 1\nshow m00_title_neon_intro_loop_sus AudioSource volume\n" +
                          "tap SettingButton\nframes 30\nshow GyroSwitch SpriteRenderer color\nshow ReverseSwitch SpriteRenderer color\n");
-                Assert.Equal(new[] { "0.6", "0", white, dim }, play.Shown);
+                Assert.Equal(new[] { "0.48", "0", white, dim }, play.Shown);
             }
         }
 

@@ -40,19 +40,21 @@ namespace Tests
                 const string touch = "show ui_touch_bottun_w_e_01 SEPlayer state\nshow ui_touch_bottun_w_e_01 AudioSource playCount\n";
                 const string land = "trigger enter Minecart Ground\nshow damage_s_w_c_01 AudioSource pitch\ntrigger exit Minecart Ground\nframes 1\n";
                 play.Run(Play.ToStageSelect + "tap ArrowRight\nframes 2\ntap ArrowRight\n" + swipe + "frames 40\ntap ArrowRight\n" + swipe +
-                         "tap SettingButton\nframes 30\ntap SEVolume\n" + touch + "tap CloseButton\nframes 30\ntap StartButton\nframes 40\n" +
+                         "tap SettingButton\nframes 30\ntap SEVolume\n" + touch + "tap CloseButton\nframes 30\ntap ArrowLeft\nframes 1\n" +
+                         "show ui_swipe_w_d_01 AudioSource volume\nmessage SoundEnvInterface OnHeadPhonePluggedOut\nframes 1\nshow ui_swipe_w_d_01 AudioSource volume\n" +
+                         "message SoundEnvInterface OnHeadPhonePluggedIn\nframes 30\ntap StartButton\nframes 40\n" +
                          "frames 30\nframes 180\n" + land + land + land +
                          "trigger exit Cargo#0 SafetyArea\ntrigger exit Cargo#1 SafetyArea\ntrigger exit Cargo#2 SafetyArea\ncollision enter Cargo#0 Ground\n" +
                          "collision enter Cargo#1 Ground\ncollision enter Cargo#2 Ground\nframes 1\nshow impact_fall_w_vaccine_a_01(Clone)#0 AudioSource volume\n" +
                          "show impact_fall_w_vaccine_a_01(Clone)#1 AudioSource volume\nshow impact_fall_w_vaccine_a_01(Clone)#2 AudioSource volume\n");
                 string[] shown = play.Shown;
-                Assert.Equal(new[] { "1", "2", "STOP", "2" }, shown.Take(4));
-                Assert.Contains("music=[m00_title_neon_intro_loop_sus]", play.States[17]);
-                Assert.Contains("music=[" + Main + "]", play.States[18]);
-                string[] pitches = shown.Skip(4).Take(3).ToArray();
+                Assert.Equal(new[] { "1", "2", "STOP", "2", "0.48", "0" }, shown.Take(6));
+                Assert.Contains("music=[m00_title_neon_intro_loop_sus]", play.States[25]);
+                Assert.Contains("music=[" + Main + "]", play.States[26]);
+                string[] pitches = shown.Skip(6).Take(3).ToArray();
                 Assert.NotEqual(pitches[0], pitches[1]);
                 Assert.NotEqual(pitches[1], pitches[2]);
-                Assert.Equal(new[] { "0", "0.36", "0.6" }, shown.Skip(7));
+                Assert.Equal(new[] { "0", "0.36", "0.6" }, shown.Skip(9));
             }
         }
 
