@@ -55,13 +55,12 @@ namespace Host
         {
             Input.touches = held.ToArray();
             EngineHost.Frame(dt);
-            for (int i = 0; i < held.Count; i++) held[i] = new Touch { fingerId = held[i].fingerId, position = held[i].position, phase = TouchPhase.Stationary };
         }
 
         void Hold(int finger, Vector2 at)
         {
             held.RemoveAll(t => t.fingerId == finger);
-            held.Add(new Touch { fingerId = finger, position = at, phase = TouchPhase.Moved });
+            held.Add(new Touch { fingerId = finger, position = at });
         }
 
         void Lift(int finger) { held.RemoveAll(t => t.fingerId == finger); }

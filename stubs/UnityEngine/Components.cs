@@ -50,7 +50,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material;
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public string sortingLayerName = "Default";
         public int sortingLayerID;
         public int sortingOrder;
@@ -279,7 +278,6 @@ namespace UnityEngine
         public int particleCount { get { return particles.Count; } }
         public void Play(bool withChildren = true) { playing = true; paused = false; }
         public void Pause(bool withChildren = true) { if (playing) { playing = false; paused = true; } }
-        public void Stop(bool withChildren = true) { playing = paused = false; time = 0; }
         public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color)
         {
             particles.Add(new Particle { position = position, velocity = velocity, size = size, lifetime = lifetime, startLifetime = lifetime, color = color });

@@ -26,12 +26,10 @@ namespace UnityEngine
         public static int sleepTimeout = SleepTimeout.SystemSetting;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
         public int fingerId;
         public Vector2 position;
-        public TouchPhase phase;
     }
     public class Gyroscope { public bool enabled; }
 
@@ -116,7 +114,7 @@ namespace UnityEngine
                 string[] p = line.Split('\t');
                 if (p.Length < 3) continue;
                 string key = Unescape(p[1]), v = Unescape(p[2]);
-                values[key] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? (object)float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : v;
+                values[key] = p[0] == "i" ? (object)int.Parse(v) : v;
             }
         }
         static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n"); }
@@ -125,18 +123,14 @@ namespace UnityEngine
         {
             if (file == null) return;
             File.WriteAllLines(file, values.Select(kv =>
-                (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t" +
-                Escape(Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture))));
+                (kv.Value is int ? "i" : "s") + "\t" + Escape(kv.Key) + "\t" + Escape(kv.Value.ToString())));
         }
         static void Set(string key, object value) { values[key] = value; Save(); }
 
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteAll() { values.Clear(); Save(); }
     }
 

@@ -42,7 +42,6 @@ namespace UnityEngine
             mParent = value;
             if (value != null) value.children.Add(this);
         }
-        public void SetParent(Transform value) { parent = value; }
 
         public Transform root { get { return mParent == null ? this : mParent.root; } }
         public int childCount { get { return children.Count; } }
@@ -59,7 +58,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform Find(string name) { return FindChild(name); }
 
         public Vector3 position
         {
@@ -117,6 +115,5 @@ namespace UnityEngine
             Vector3 dir = worldPosition - position;
             if (dir.sqrMagnitude > 0) rotation = Quaternion.LookRotation(dir, worldUp);
         }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
     }
 }
