@@ -87,10 +87,10 @@ namespace Tests
                 play.SetPref("zenvitra_GyroSwitch", 1);
                 play.Run(Play.ToStageSelect + "tap StartButton\nframes 70\nshow MainCamera Camera fieldOfView\nframes 180\ntilt 1 0 0\nframes 120\n" +
                          "pinch 320 600 -100\nshow MainCamera Camera fieldOfView\npinch 320 600 30\nshow MainCamera Camera fieldOfView\n" +
-                         "pinch 320 600 300\nshow MainCamera Camera fieldOfView\n");
+                         "pinch 320 600 300\nshow MainCamera Camera fieldOfView\nshow GravityIndicator Transform eulerAngles\n");
                 float zoom = float.Parse(play.Shown[0]);
                 Assert.InRange(zoom, 61, 149);
-                Assert.Equal(new[] { "100", "70", "20" }, play.Shown.Skip(1));
+                Assert.Equal(new[] { "100", "70", "20", "(-0.0, 0.0, 90.0)" }, play.Shown.Skip(1));
                 Assert.StartsWith("gravity=(9.", play.States[7].Split(" paused")[0].Split(" gravity=")[1].Insert(0, "gravity="));
             }
         }
