@@ -18,7 +18,7 @@ namespace Tests
                          "frames 40\nshow FadeImage Fade mState\n" + Loading + "frames 20\n" + Loading +
                          "frames 15\nshow FadeImage Fade mState\nframes 40\nshow FadeImage Fade mState\n");
                 Assert.Equal(new[] {
-                    "fennefen", "RGBA(1.00, 1.00, 1.00, 1.00)", "WAIT", "briverex", "RGBA(1.00, 1.00, 1.00, 1.00)",
+                    "firstLogo", "RGBA(1.00, 1.00, 1.00, 1.00)", "WAIT", "secondLogo", "RGBA(1.00, 1.00, 1.00, 1.00)",
                     "FADE_IN", "error: no object Fade(Clone)/FadeImage/FadeImage", "True", "FADE_OUT", "error: no object FadeImage" }, play.Shown);
                 Assert.StartsWith("scene=zenvitra_stageselect", play.Last);
                 Assert.Equal("1", play.Pref("submit_launch_key_count"));

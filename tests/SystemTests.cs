@@ -103,7 +103,7 @@ namespace Tests
                 play.SetPref("submit_launch_key_count", 2);
                 play.Run(Play_ + "trigger enter Minecart Goal\nframes 70\nframes 60\ntap RetryButton\nframes 60\nmessage SoundEnvInterface SetResult 0\nframes 1\n");
                 string[] l = play.Lines;
-                Assert.Contains(l, x => x.StartsWith("bridge: ") && x.Contains("mInstans.GeneratePop(【つくれん】, "));
+                Assert.Contains(l, x => x.StartsWith("bridge: ") && x.Contains("mInstans.GeneratePop(") && x.Contains(submit.UrlToReview.title));
                 Assert.Contains("url: market://details?id=com.example.android.puzzlegame", l);
                 Assert.All(play.States.Skip(7), x => Assert.StartsWith("scene=zenvitra_game state=CLEAR ", x));
                 Assert.Equal("2", play.Pref("submit_launch_key_state"));
