@@ -22,6 +22,7 @@ namespace Tests
                 Assert.DoesNotContain("paused", last);
                 Assert.Contains("windows=[]", last);
                 Assert.Contains("music=[m00_title_neon_intro_loop_sus]", last);
+                Assert.DoesNotContain("exception:", play.Errors);
             }
         }
 

@@ -276,7 +276,8 @@ namespace UnityEngine
         public bool isPlaying { get { return playing; } }
         public bool isPaused { get { return paused; } }
         public int particleCount { get { return particles.Count; } }
-        public void Play(bool withChildren = true) { playing = true; paused = false; }
+        /// <summary>A stopped or finished system starts again from 0; a paused one goes on.</summary>
+        public void Play(bool withChildren = true) { if (!playing && !paused) time = 0; playing = true; paused = false; }
         public void Pause(bool withChildren = true) { if (playing) { playing = false; paused = true; } }
         public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color)
         {

@@ -120,6 +120,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Destroyed, itself or with its object, before it started: it gets no Start and so no Update.</summary>
+        static bool Doomed(Component c)
+        {
+            for (Transform t = c.mGameObject.transform; t != null; t = t.parent)
+                if (t.gameObject.pendingDestroy) return true;
+            return c.pendingDestroy;
+        }
+
         static void StartPending()
         {
             for (bool any = true; any;)
@@ -127,7 +135,7 @@ namespace UnityEngine
                 any = false;
                 foreach (MonoBehaviour mb in Live())
                 {
-                    if (mb.started || mb.pendingDestroy) continue;
+                    if (mb.started || Doomed(mb)) continue;
                     mb.started = any = true;
                     Invoke(mb, "Start");
                 }
@@ -176,6 +184,7 @@ namespace UnityEngine
             try { build(); } finally { loading = false; }
             foreach (GameObject go in scene.Skip(first).ToArray())
                 foreach (Component c in go.components.ToArray()) AwakeIfReady(c);
+            FlushDestroyed();
         }
     }
 
