@@ -10,26 +10,28 @@ namespace Tests
 
         static string Field(string state, string name) { return state.Split(" " + name + "=")[1].Split(' ')[0]; }
 
-        /// <summary>Job 4: START fills the cart and waits, PLAY frees it, the limit warns and runs out into the game over.</summary>
+        /// <summary>Job 4: START fills the cart one cargo a span and waits, PLAY frees it, the limit warns and runs out into the game over.</summary>
         [Fact]
         public void StageStartsPlaysWarnsAndEndsInGameOverWhenTimeIsUp()
         {
             using (var play = new Play())
             {
-                play.Run(Play.ToStageSelect + "tap StartButton\nframes 70\nshow Minecart Rigidbody isKinematic\nframes 180\nshow Minecart Rigidbody isKinematic\n" +
+                play.Run(Play.ToStageSelect + "tap StartButton\nframes 70\nshow Minecart Rigidbody isKinematic\nframes 60\nframes 6\nframes 114\nshow Minecart Rigidbody isKinematic\n" +
                          "message DebugManager ForceTimeUp\nframes 1\nshow AlertScreen Animator bools\nframes 60\nframes 60\nframes 60\nframes 60\nframes 60\n" +
                          "show Minecart Transform localScale\nframes 90\n");
                 string[] s = play.States;
                 Assert.Contains("state=START", s[3]);
                 Assert.Contains("ui_telop_gamestart_w_d_01", s[3]);
-                Assert.Contains("state=PLAY", s[5]);
+                Assert.Contains("state=START time=180.0 cargo=1 ", s[5]);
+                Assert.Contains("state=START time=180.0 cargo=2 ", s[6]);
+                Assert.Contains("state=PLAY", s[7]);
                 Assert.Equal(new[] { "True", "False", "Caution=True,Danger=True", "(0.0, 0.0, 0.0)" }, play.Shown);
-                Assert.Contains("ui_telop_countdown_w_d_01", s[8]);
-                Assert.Contains("ui_telop_countdown_w_d_01", s[11]);
-                Assert.Contains("state=OUT_FX", s[12]);
-                Assert.Contains("death_shining_w_b_01", s[12]);
-                Assert.Contains("state=OUT ", s[14]);
-                Assert.Contains("windows=[GameOverWindow] music=[m01_stage_neon_intro_loop_sus] se=[ui_telop_gameover_w_b_01,fx_spark_noise_w_a_01_lp]", s[14]);
+                Assert.Contains("ui_telop_countdown_w_d_01", s[10]);
+                Assert.Contains("ui_telop_countdown_w_d_01", s[13]);
+                Assert.Contains("state=OUT_FX", s[14]);
+                Assert.Contains("death_shining_w_b_01", s[14]);
+                Assert.Contains("state=OUT ", s[16]);
+                Assert.Contains("windows=[GameOverWindow] music=[m01_stage_neon_intro_loop_sus] se=[ui_telop_gameover_w_b_01,fx_spark_noise_w_a_01_lp]", s[16]);
                 Assert.Contains("music=[] se=[fx_spark_noise_w_a_01_lp]", play.Last);
             }
         }
@@ -57,7 +59,7 @@ namespace Tests
             {
                 play.Run(Play_ + string.Concat(Enumerable.Repeat("trigger exit Cargo DestroyArea\nframes 1\n", 5)) + "frames 1\n");
                 Assert.Contains("cargo=1 ", play.States[play.States.Length - 3]);
-                Assert.Contains("state=OUT_FX cargo=0", play.Last.Replace(" time=178.9", ""));
+                Assert.Contains("state=OUT_FX cargo=0", play.Last.Replace(" time=179.3", ""));
             }
         }
 
@@ -110,7 +112,7 @@ namespace Tests
             }
         }
 
-        /// <summary>Job 8: cargo is exported one by one, then the result window shows every figure; the perfect flag and score are saved.</summary>
+        /// <summary>Job 8: cargo that left the cart is lost at the clear, the rest exported one by one, then the result window shows every figure; the perfect flag and score are saved.</summary>
         [Fact]
         public void ClearExportsCargoAndTheResultWindowShowsAndSavesTheFigures()
         {
@@ -119,17 +121,17 @@ namespace Tests
                 const string figures = "show NumberStage NumberDisplay dispNum\nshow NumberTime NumberDisplay dispNum\nshow NumberTimeScore NumberDisplay dispNum\n" +
                     "show NumberCube NumberDisplay dispNum\nshow NumberCubeScore NumberDisplay dispNum\nshow NumberBonus NumberDisplay dispNumFloat\n" +
                     "show NumberTotalScore NumberDisplay dispNum\nshow NewRecord Transform localScale\n";
-                play.Run(Play_ + "wheels 600 0 1\nframes 60\nwheels 0 0 0\ntrigger exit Cargo DestroyArea\nframes 1\ntrigger enter Minecart Goal\n" +
-                         "frames 6\nframes 6\nframes 60\nframes 60\n" + figures + "show NextButton SpriteRenderer color\n");
+                play.Run(Play_ + "wheels 600 0 1\nframes 60\nwheels 0 0 0\ntrigger enter Cargo ExitArea\ntrigger exit Cargo SafetyArea\ntrigger enter Minecart Goal\n" +
+                         "frames 6\nframes 6\nframes 60\nframes 60\nshow PerfectLogo Animator bools\n" + figures + "show NextButton SpriteRenderer color\n");
                 Assert.Contains("cargo=3 safe=4", play.States[11]);
-                Assert.Equal(new[] { "99", "178", "10", "4", "100", "1.6", "3646", "(1.0, 1.0, 1.0)", "RGBA(1.00, 1.00, 1.00, 1.00)" }, play.Shown);
-                Assert.Equal("3646", play.Pref("zenvitra_RankingScore00"));
+                Assert.Equal(new[] { "", "99", "179", "10", "4", "100", "1.6", "3662", "(1.0, 1.0, 1.0)", "RGBA(1.00, 1.00, 1.00, 1.00)" }, play.Shown);
+                Assert.Equal("3662", play.Pref("zenvitra_RankingScore00"));
                 Assert.Null(play.Pref("zenvitra_RankingPerfect0"));
                 play.Run(Play_ + "trigger enter Minecart Goal\nframes 120\nshow PerfectLogo Animator bools\n" + figures);
-                Assert.Equal(new[] { "Activate=True", "0", "179", "10", "5", "100", "2", "4580", "(1.0, 1.0, 1.0)" }, play.Shown);
+                Assert.Equal(new[] { "Activate=True", "0", "180", "10", "5", "100", "2", "4600", "(1.0, 1.0, 1.0)" }, play.Shown);
                 Assert.Equal("1", play.Pref("zenvitra_RankingPerfect0"));
-                Assert.Equal("4580", play.Pref("zenvitra_RankingScore00"));
-                Assert.Equal("3646", play.Pref("zenvitra_RankingScore01"));
+                Assert.Equal("4600", play.Pref("zenvitra_RankingScore00"));
+                Assert.Equal("3662", play.Pref("zenvitra_RankingScore01"));
             }
         }
 
@@ -172,8 +174,8 @@ namespace Tests
                 string[] s = play.States;
                 Assert.Equal("100", Field(s[6], "score"));
                 Assert.Equal("100", Field(s[8], "score"));
-                Assert.Equal(new[] { "99", "177", "5", "2" }, play.Shown);
-                Assert.Equal("177.0", Field(s[9], "time"));
+                Assert.Equal(new[] { "99", "178", "5", "2" }, play.Shown);
+                Assert.Equal("177.4", Field(s[9], "time"));
             }
         }
 

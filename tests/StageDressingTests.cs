@@ -81,7 +81,7 @@ namespace Tests
                 Assert.Equal(new[] { "False", "True", "(0.0, 2.0, 0.0)" }, s.Take(3));
                 Assert.Equal(new[] { "(-0.0, 0.0, 60.0)", "RGBA(1.00, 1.00, 1.00, 0.32)", "RGBA(0.68, 0.68, 0.68, 1.00)", "7", "12", "InGameGUI", "7",
                     "CargoMaterial", "(0.0, 0.0, 2.0)", "error: PlayerSpawner has no MeshRenderer", "(0.0, 0.0, 0.0)", "error: no object CargoGuide",
-                    "RGBA(1.00, 1.00, 1.00, 1.00)", "(0.1, 0.0, 0.0)", "RGBA(1.00, 0.80, 0.00, 1.00)" }, s.Skip(4).Take(15));
+                    "RGBA(1.00, 1.00, 1.00, 1.00)", "(0.4, 0.0, 0.0)", "RGBA(1.00, 0.80, 0.00, 1.00)" }, s.Skip(4).Take(15));
                 Assert.StartsWith("(", s[3]);
                 Assert.NotEqual("(0.0, 0.0, 50.0)", s[3]);
                 Assert.Equal("1", s[20]);

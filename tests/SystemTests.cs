@@ -143,11 +143,11 @@ namespace Tests
                 string[] bridge = play.Lines.SkipWhile(x => !x.Contains("android.content.Intent(")).ToArray();
                 Assert.Equal("bridge: new android.content.Intent(android.intent.action.SEND)", bridge[0]);
                 Assert.Contains("putExtra(android.intent.extra.TEXT, ", bridge[1]);
-                Assert.Contains("ステージ1でスコア3504点", bridge[1]);
+                Assert.Contains("ステージ1でスコア3520点", bridge[1]);
                 Assert.Equal("bridge: android.content.Intent.setType(text/plain)", bridge[2]);
                 Assert.Equal("bridge: com.unity3d.player.UnityPlayer.currentActivity.startActivity(android.content.Intent)", bridge[3]);
                 play.Run(Play_ + "trigger enter Minecart Goal\nframes 120\ntap ShareButton\n");
-                Assert.Contains(play.Lines, x => x.Contains("ステージ1でPERFECTスコア4580点"));
+                Assert.Contains(play.Lines, x => x.Contains("ステージ1でPERFECTスコア4600点"));
             }
         }
 
@@ -162,7 +162,7 @@ namespace Tests
                          "message DebugManager DeleteRanking\nmessage DebugManager ForceClear\nmessage DebugManager SceneReset\nframes 1\n");
                 string[] s = play.States;
                 Assert.Contains("cargo=6 ", s[6]);
-                Assert.Contains("time=159.0", s[7]);
+                Assert.Contains("time=159.4", s[7]);
                 Assert.Contains("time=3.0", s[8]);
                 Assert.Contains("state=CLEAR_FX", s[10]);
                 Assert.Contains("state=START cargo=0", s[12]);

@@ -131,7 +131,7 @@ namespace zenvitra
                 {
                     return;
                 }
-                if (mStartGenerationTimer.update())
+                if (mStartGenerationTimer.update(true))
                 {
                     StartCoroutine(GenerateCargo());
                     mRequiredGenerateNum++;

@@ -136,8 +136,9 @@ namespace zenvitra
 		private void Init_ClearFx(){
 			MainCameraManager.I.PlayerObj.SendMessage("OnClear");
 			Sound.SE.PlayByOrder(Sound.SEList.GUI_CLEAR,Vector3.zero, -1);
+			Cargo.Clear();
 
-			if(Cargo.getCargosLeft() >= Cargo.maxCargo){
+			if(Cargo.getSafetyCargo() >= Cargo.maxCargo){
 				PerfectLogo.setActivate();
 			}
 		}
