@@ -48,7 +48,8 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 foreach (Component c in go.components.ToArray())
                 {
-                    if (c is ParticleSystem ps && ps.playOnAwake && c.awoken) ps.Play();
+                    // A system stops with its object, so one made active again plays from 0.
+                    if (c is ParticleSystem ps && ps.playOnAwake && c.awoken) { ps.playing = ps.paused = false; ps.Play(); }
                     AwakeIfReady(c);
                 }
             }
