@@ -4,7 +4,7 @@ namespace Tests
 {
     public class LogoTests
     {
-        const string Loading = "show Fade(Clone)/FadeImage/FadeImage Rot enabled\n";
+        const string Loading = "show Fade(Clone)/FadeImage/Loading Rot enabled\n";
 
         /// <summary>Job 1: both logos, the hand-over to the fade, the stage select, one launch counted a run.</summary>
         [Fact]
@@ -19,7 +19,7 @@ namespace Tests
                          "frames 15\nshow FadeImage Fade mState\nframes 40\nshow FadeImage Fade mState\n");
                 Assert.Equal(new[] {
                     "firstLogo", "RGBA(1.00, 1.00, 1.00, 1.00)", "WAIT", "secondLogo", "RGBA(1.00, 1.00, 1.00, 1.00)",
-                    "FADE_IN", "error: no object Fade(Clone)/FadeImage/FadeImage", "True", "FADE_OUT", "error: no object FadeImage" }, play.Shown);
+                    "FADE_IN", "error: no object Fade(Clone)/FadeImage/Loading", "True", "FADE_OUT", "error: no object FadeImage" }, play.Shown);
                 Assert.StartsWith("scene=zenvitra_stageselect", play.Last);
                 Assert.Equal("1", play.Pref("submit_launch_key_count"));
                 play.Run("frames 1\n");

@@ -9,13 +9,16 @@ public class TwitterUtility
     private static AndroidJavaObject currentActivity;
 
     /// <summary>
-    /// Runs on first use of the class. It fetches the current Unity activity once and reuses it for
-    /// every share.
+    /// Runs on first use of the class. On Android it fetches the current Unity activity once and
+    /// reuses it for every share; the Java bridge is there on Android alone.
     /// </summary>
     static TwitterUtility()
     {
-        unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        }
     }
 
     /**
@@ -30,8 +33,8 @@ public class TwitterUtility
         );
 
         //TWITTER向け固定でツイートの内容
-        intent.Call<AndroidJavaObject>("putExtra", "android.intent.extra.TEXT", str);
-        intent.Call<AndroidJavaObject>("setType", "text/plain");
+        intent.Call<AndroidJavaObject>("putExtra", "android.intent.extra.TEXT", str).Dispose();
+        intent.Call<AndroidJavaObject>("setType", "text/plain").Dispose();
 
         currentActivity.Call("startActivity", intent);
         // Releases the Java reference once the share activity has been started.
@@ -43,7 +46,10 @@ public class TwitterUtility
      */
     public static void tweet(string text)
     {
-        androidTwitter("com.twitter.android", text);
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            androidTwitter("com.twitter.android", text);
+        }
     }
 
 }

@@ -37,10 +37,10 @@ namespace UnityEngine
             if (loading || c.awoken || c.mGameObject.isAsset || !c.mGameObject.activeInHierarchy) return;
             c.awoken = true;
             if (c is ParticleSystem ps && ps.playOnAwake) ps.Play();
-            if (c is MonoBehaviour) Invoke(c, "Awake");
+            if (c is MonoBehaviour mb) { Invoke(c, "Awake"); if (mb.enabled) Invoke(c, "OnEnable"); }
         }
 
-        /// <summary>Wakes every component below an object that has just become active.</summary>
+        /// <summary>Wakes every component below an object that has just become active; those awake already hear OnEnable.</summary>
         internal static void OnActivated(GameObject root)
         {
             foreach (GameObject go in Tree(root).ToArray())
@@ -48,8 +48,9 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 foreach (Component c in go.components.ToArray())
                 {
-                    // A system stops with its object, so one made active again plays from 0.
-                    if (c is ParticleSystem ps && ps.playOnAwake && c.awoken) { ps.playing = ps.paused = false; ps.Play(); }
+                    // A system stops and clears with its object, so one made active again plays from 0.
+                    if (c is ParticleSystem ps && ps.playOnAwake && c.awoken) { ps.playing = ps.paused = false; ps.particles.Clear(); ps.Play(); }
+                    if (c is MonoBehaviour mb && mb.awoken && mb.enabled) Invoke(c, "OnEnable");
                     AwakeIfReady(c);
                 }
             }

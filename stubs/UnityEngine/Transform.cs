@@ -46,6 +46,12 @@ namespace UnityEngine
         public Transform root { get { return mParent == null ? this : mParent.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
+        /// <summary>True for the parent itself and anything below it.</summary>
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.mParent) if (t == parent) return true;
+            return false;
+        }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Transform FindChild(string name)

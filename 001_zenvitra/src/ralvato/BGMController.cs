@@ -65,8 +65,7 @@ namespace ralvato
                 var tmp = bgmobj.gameObject.GetComponent<BGMPlayer>();
                 if (tmp == null)
                 {
-                    // Checks for a BGMPlayer but adds an SEPlayer.
-                    bgmobj.gameObject.AddComponent<SEPlayer>();
+                    bgmobj.gameObject.AddComponent<BGMPlayer>();
                 }
                 if (audio.clip == null)
                 {
@@ -114,7 +113,8 @@ namespace ralvato
             SoundGroup[] groups = GetComponentsInChildren<SoundGroup>();
             foreach (SoundGroup group in groups)
             {
-                group.master = this;
+                // A nested group keeps the group above it as its master.
+                group.master = group.transform.parent.GetComponentInParent<SoundObject>();
                 // Groups are set up after every player has its master assigned.
                 group.Setup();
                 BassGroupTable[group.name] = group;

@@ -53,7 +53,7 @@ namespace ralvato
 				if (source.clip == null)
 				{
 					source.clip =
-					 (AudioClip)Resources.LoadAssetAtPath("Assets/" + NameSpaceStr + "/Sounds/SE/" + this.transform.name + ".wav", typeof(AudioClip));
+					 (AudioClip)Resources.LoadAssetAtPath("Assets/" + NameSpaceStr + "/Sounds/SE/" + seobj.name + ".wav", typeof(AudioClip));
 				}
 			}
 			else
@@ -132,8 +132,10 @@ namespace ralvato
 					// list filled later would not find one.
 					if (OutParallelQueue(name, out queue))
 					{
+						// queue.Play returns null when every copy is busy and PreferenceLater is
+						// false; the request is then dropped.
 						SEPlayer parallel = queue.Play(position, id);
-						return new Handle(parallel.id);
+						if (parallel != null) return new Handle(parallel.id);
 					}
 				}
 				else
@@ -197,9 +199,7 @@ namespace ralvato
 				}
 				else
 				{
-					// With no parallel queue, this stops the player instead of changing its
-					// volume.
-					player.StopByOrder();
+					player.SetVolume(volume);
 				}
 			}
 		}
@@ -360,10 +360,10 @@ namespace ralvato
 			SEParallelQueue queue = null;
 			if (OutParallelQueue(name, out queue))
 			{
-				// queue.Play returns null when every copy is busy and PreferenceLater is false, so
-				// current.id would then throw.
+				// queue.Play returns null when every copy is busy and PreferenceLater is false; the
+				// request is then dropped.
 				SEPlayer current = queue.Play(position);
-				return new Handle(current.id);
+				if (current != null) return new Handle(current.id);
 			}
 
 			return null;

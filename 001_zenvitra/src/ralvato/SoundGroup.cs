@@ -9,7 +9,7 @@ namespace ralvato
 		[Tooltip("消音")]
 		public bool Mute;
 
-		private float DefaultVolume;
+		private float DefaultVolume = 1.0f;
 
 		/// <summary>音量 : マスター音量連動</summary>
 		public override float MasterVolume
@@ -18,8 +18,8 @@ namespace ralvato
 			{
 				if (Mute) return 0f;
 				// The group volume is scaled by its parent. For example, 0.5 under an SE volume of
-				// 0.8 gives 0.4; master must be set first.
-				return this.BassVolume * master.MasterVolume;
+				// 0.8 gives 0.4; with no parent, the group is the root.
+				return this.BassVolume * base.MasterVolume;
 			}
 			
 			set { BassVolume = Mathf.Clamp(value, 0f, 1f); }
@@ -28,11 +28,11 @@ namespace ralvato
 		public void Setup()
 		{
 			// GetComponentsInChildren also returns this object, so it is excluded to avoid making
-			// it its own master.
+			// it its own master; a descendant under a nested group keeps that group as its master.
 			SoundObject[] SoundObjects = GetComponentsInChildren<SoundObject>();
 			foreach (SoundObject obj in SoundObjects)
 			{
-				if (!obj.Equals(this)) { obj.master = this; }
+				if (!obj.Equals(this) && obj.transform.parent.GetComponentInParent<SoundObject>() == this) { obj.master = this; }
 			}
 		}
 

@@ -225,12 +225,10 @@ namespace ralvato
 			if (IsPause() || IsStop())
 			{
 				// Reset is applied only from STOP so a paused player resumes from its position
-				// with its current volume and pitch.
-				if (IsStop()) { Reset(); }
+				// with its current volume and pitch. The end-of-clip check in Update counts from
+				// this timer, so it restarts with each play from STOP and goes on after a pause.
+				if (IsStop()) { Reset(); timer = 0.0f; }
 				audio.Play();		// 再生開始
-				// The end-of-clip check in Update counts from this timer, so it must restart with
-				// each Play.
-				timer = 0.0f;
 				state = STATE.PLAYING;
 				DebugLog("Play", "");
 			}
@@ -284,9 +282,11 @@ namespace ralvato
 			// ディレイ時間を加味した即時再生
 			if (IsPause() || IsStop())
 			{
-				// PlayScheduled does not change state, so the player stays STOP or PAUSE and
-				// Update neither loops nor ends it.
+				// The player counts as playing from the request, so Stop reaches the scheduled
+				// sound; the end-of-clip timer starts after the delay.
+				if (IsStop()) { timer = -delaySec; }
 				audio.PlayScheduled(AudioSettings.dspTime + delaySec);
+				state = STATE.PLAYING;
 			}
 		}
 
@@ -775,7 +775,7 @@ namespace ralvato
 					{
 						break;
 					}
-					if (state.Equals(STATE.PAUSE))
+					while (state.Equals(STATE.PAUSE))
 					{
 						yield return new WaitForEndOfFrame();
 					}

@@ -160,8 +160,10 @@ namespace submit
 			{
 				//自分自身もすべてのオブジェに含まれているが消されたくないので;
 				//名前で判別して消さないようにしています;
+				//フェードの親の下にあるもの(ロード表示など)も消しません;
 				if (obj[i].name != gameObject.name
-					&& obj[i].name != gameObject.transform.parent.name)
+					&& obj[i].name != gameObject.transform.parent.name
+					&& !obj[i].transform.IsChildOf(gameObject.transform.parent))
 				{
 					Destroy(obj[i]);
 				}

@@ -215,6 +215,15 @@ namespace submit
 				}
 				timeRate = leftTime/limitTime;
 				break;
+			case TYPE.LOOP_PINGPONG:
+				// 端に達したら時間切れとして向きを反転する
+				leftTime = Mathf.Clamp(leftTime, 0.0f, limitTime);
+				timeRate = leftTime/limitTime;
+				mIsTimeUp = mIsPingPongUp ? (timeRate >= 1.0f) : (timeRate <= 0.0f);
+				if( mIsTimeUp ) {
+					mIsPingPongUp = !mIsPingPongUp;
+				}
+				break;
 			}
 
 			return mIsTimeUp;

@@ -54,7 +54,7 @@ namespace zenvitra
                 return;
             }
             mPlayer = player.gameObject;
-            mStrage = GameObject.Find("CargoStrage").gameObject;
+            mStrage = GameObject.Find("CargoStrage");
             if (mStrage == null)
             {
                 Debug.LogError("CargoGenerator.cs Start : CargoStrage is not found!");

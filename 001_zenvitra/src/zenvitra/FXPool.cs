@@ -177,7 +177,10 @@ namespace zenvitra
 					else if(onlyPooled == false)
 					{
 						// プールにない場合はオブジェクトを作成して返却
-						return Instantiate(objectPrefabs[i]) as GameObject;
+						GameObject obj = Instantiate(objectPrefabs[i]) as GameObject;
+						obj.name = objectPrefabs[i].name;
+						obj.transform.parent = this.transform;
+						return obj;
 					}
 					break;
 				}

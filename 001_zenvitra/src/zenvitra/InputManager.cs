@@ -105,10 +105,9 @@ namespace zenvitra
 		{
 			if( Input.touches.Length>0 ) {
 				foreach( Touch t in Input.touches ) {
-					// This break stops the whole loop, not just the current touch, so any touches
-					// listed after a high finger id are skipped this frame.
+					// A finger id past the slots is skipped; the touches after it are still read.
 					if( t.fingerId>=MAX_INPUT ) {
-						break;
+						continue;
 					}
 					mTap[t.fingerId].position = t.position;
 					// startPosition is only reset when a new press begins, so getSwipe measures
@@ -163,9 +162,7 @@ namespace zenvitra
 						if( dir.magnitude >= FlickThreshold ) {
 							mIsFlicked = true;
 							if( Mathf.Abs(dir.y) > Mathf.Abs(dir.x) ) {
-								// The vertical direction is taken from the last frame's swipe,
-								// while the horizontal one comes from dir.
-								if( mTap[i].swipe.y > 0 ) {
+								if( dir.y > 0 ) {
 									mTap[i].flickStatus = FlickStatus.up;
 								} else {
 									mTap[i].flickStatus = FlickStatus.down;
@@ -515,12 +512,11 @@ namespace zenvitra
 			if( mTap[fingerID].flickStatus == FlickStatus.none ) {
 				return false;
 			}
-			// Start is tested in GUI camera world space, while the end below is tested in raw
-			// screen pixels.
+			// Start and end are both tested in GUI camera world space.
 			if( intersectAtStart && field.Contains( Singleton<GUICameraManager>.I.camera.ScreenToWorldPoint(mTap[fingerID].startPosition) )==false ) {
 				return false;
 			}
-			if( intersectAtEnd && field.Contains( mTap[fingerID].position )==false ) {
+			if( intersectAtEnd && field.Contains( Singleton<GUICameraManager>.I.camera.ScreenToWorldPoint(mTap[fingerID].position) )==false ) {
 				return false;
 			}
 			return true;

@@ -182,7 +182,7 @@ namespace zenvitra
         private void ResetDigit(float num)
         {
             // セットされた数値を文字列に変換
-            string str = num.ToString("f1");
+            string str = num.ToString("f1", System.Globalization.CultureInfo.InvariantCulture);
             // Walks the "f1" string left to right, one child per character, so children must match
             // the string length.
             for (int i = 0; transform.childCount > i; i++)

@@ -28,10 +28,14 @@ namespace zenvitra
 			pSystem.renderer.sortingOrder = SortingOrder;
 		}
 		
+		void OnEnable () {
+			// The time limit counts from each use, however the effect was put away before.
+			mTimer = 0.0f;
+		}
+
 		void Update () {
 			if( isPoolingObject ) {
-				// mTimer is never advanced here, so the time condition alone does not fire the
-				// return.
+				mTimer += Time.deltaTime;
 				if( ( !pSystem.isPlaying && isTrustParticleSystemAtPooling ) || mTimer>LimitTime ) {
 					mTimer = 0.0f;
 					Singleton<FXPool>.I.PoolObject( this.gameObject );

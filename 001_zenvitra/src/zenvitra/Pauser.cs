@@ -74,8 +74,9 @@ namespace zenvitra
 		protected void OnPause()
 		{
 			// Skipped during a turn, because OnSleepRigidbodies has set isKinematic on the bodies
-			// and reading it then would always give true.
-			if((StageControl.I != null) && GetComponent<Rigidbody>() && !StageControl.I.isRotate()){
+			// and reading it then would always give true; skipped too when already paused, so the
+			// first snapshot's origin is kept.
+			if((StageControl.I != null) && GetComponent<Rigidbody>() && !StageControl.I.isRotate() && mPauseBehavs == null){
 				this.isKinematicObjectOrigin = this.isKinematicObject;
 				this.isKinematicObject = GetComponent<Rigidbody>().isKinematic;
 			}

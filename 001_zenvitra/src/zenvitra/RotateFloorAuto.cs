@@ -147,11 +147,11 @@ namespace zenvitra
                     //角度更新
                     Quaternion WorkRotate;
 
-                    // With inverse closing, the closed pose is where the curve starts rather than
-                    // where it ends, so the held angle matches the end of CLOSING.
+                    // With inverse closing, the closing runs the opening curve backwards, so the
+                    // closed pose is where the opening starts and matches the end of CLOSING.
                     if (isInverseMovementAtClose)
                     {
-                        WorkRotate = Quaternion.Euler(mParentTrans.eulerAngles + Vector3.forward * (OpenRotation + MoveCurve.Evaluate(0.0f) * (CloseRotation - OpenRotation)));
+                        WorkRotate = Quaternion.Euler(mParentTrans.eulerAngles + Vector3.forward * (CloseRotation + MoveCurve.Evaluate(0.0f) * (OpenRotation - CloseRotation)));
                     }
                     else
                     {
@@ -190,15 +190,15 @@ namespace zenvitra
                     mRigidbody.MoveRotation(WorkRotate);
                     break;
                 case STAT.CLOSING:
-                    // Closing measures from OpenRotation. The inverse option runs the curve from 1
-                    // down to 0, mirroring the opening motion.
+                    // Closing measures from OpenRotation. The inverse option runs the opening curve
+                    // from 1 down to 0, measured from CloseRotation, mirroring the opening motion.
                     WorkRotateSpace = CloseRotation - OpenRotation;
                     if (isTimeUp)
                     {
                         mStat = STAT.CLOSE;
                         if (isInverseMovementAtClose)
                         {
-                            WorkRotate = Quaternion.Euler(mParentTrans.eulerAngles + Vector3.forward * (OpenRotation + MoveCurve.Evaluate(0.0f) * WorkRotateSpace));
+                            WorkRotate = Quaternion.Euler(mParentTrans.eulerAngles + Vector3.forward * (CloseRotation - MoveCurve.Evaluate(0.0f) * WorkRotateSpace));
                         }
                         else
                         {
@@ -212,7 +212,7 @@ namespace zenvitra
                     {
                         if (isInverseMovementAtClose)
                         {
-                            WorkRotate = Quaternion.Euler(mParentTrans.eulerAngles + Vector3.forward * (OpenRotation + MoveCurve.Evaluate(1.0f - mTimer.mTimeRate) * WorkRotateSpace));
+                            WorkRotate = Quaternion.Euler(mParentTrans.eulerAngles + Vector3.forward * (CloseRotation - MoveCurve.Evaluate(1.0f - mTimer.mTimeRate) * WorkRotateSpace));
                         }
                         else
                         {

@@ -146,6 +146,7 @@ namespace zenvitra
 			if(isHeadPhoneIn && !isHeadPhoneInOld && !isMusicPlaying)
 			{
 				isHeadPhonePluggedIn = true;
+				isHeadPhonePluggedOut = false;
 				Debug.Log("HeadPhonePluggedIn!!");
 				
 				this.gameObject.GetComponent <SoundEnvInterface>().SoundAllMute(false);	//全部のサウンドのミュートを解除する

@@ -111,8 +111,6 @@ namespace zenvitra
 	                rot.x += Time.deltaTime * m_RotateSpeed;
 					m_RotateValue -= rot.x;
 					if(m_RotateValue < 0){
-						// Runs here, before this frame's last step is applied below.
-						StageRotateEnd();
 						rot.x += m_RotateValue;
 						m_RotateValue = 0;
 					}
@@ -123,7 +121,6 @@ namespace zenvitra
 	                rot.x -= Time.deltaTime * m_RotateSpeed;
 					m_RotateValue += rot.x;
 					if(m_RotateValue < 0){
-						StageRotateEnd();
 						rot.x -= m_RotateValue;
 						m_RotateValue = 0;
 					}
@@ -132,7 +129,6 @@ namespace zenvitra
 	                rot.z += Time.deltaTime * m_RotateSpeed;
 					m_RotateValue -= rot.z;
 					if(m_RotateValue < 0){
-						StageRotateEnd();
 						rot.z += m_RotateValue;
 						m_RotateValue = 0;
 					}
@@ -141,7 +137,6 @@ namespace zenvitra
 	                rot.z -= Time.deltaTime * m_RotateSpeed;
 					m_RotateValue += rot.z;
 					if(m_RotateValue < 0){
-						StageRotateEnd();
 						rot.z -= m_RotateValue;
 						m_RotateValue = 0;
 					}
@@ -150,7 +145,6 @@ namespace zenvitra
 	                rot.y += Time.deltaTime * m_RotateSpeed;
 					m_RotateValue -= rot.y;
 					if(m_RotateValue < 0){
-						StageRotateEnd();
 						rot.y += m_RotateValue;
 						m_RotateValue = 0;
 					}
@@ -159,7 +153,6 @@ namespace zenvitra
 	                rot.y -= Time.deltaTime * m_RotateSpeed;
 					m_RotateValue += rot.y;
 					if(m_RotateValue < 0){
-						StageRotateEnd();
 						rot.y -= m_RotateValue;
 						m_RotateValue = 0;
 					}
@@ -206,6 +199,12 @@ namespace zenvitra
 				// Cargo goes to the clamped position plus the same correction again.
 				m_CargoObj.transform.position = playerPos+oldPlayerPos;
 				m_CargoObj.transform.Rotate(rot, Space.World);
+
+				// The turn ends once its last step has been applied, so the end sees the new
+				// orientation.
+				if(m_RotateValue <= 0){
+					StageRotateEnd();
+				}
 			}
 		}
 		

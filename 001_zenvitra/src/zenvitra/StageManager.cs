@@ -243,7 +243,7 @@ namespace zenvitra
 			if(Cargo.getCargosLeft() <= 0){
 				setStageState(STAGE_STATE.OUT_FX);
 			}
-			if(isTimeOver){
+			else if(isTimeOver){
 				setStageState(STAGE_STATE.OUT_FX);
 			}
 		}
@@ -272,6 +272,8 @@ namespace zenvitra
 
 		public void setTimeLimit(float time){
 			mTimer.mTimeLimit = time;
+			m30LeftTimer.mTimeLimit = time - 30;
+			m10LeftTimer.mTimeLimit = time - 10;
 		}
 
 		public void setTimeLeft(float time){
