@@ -41,7 +41,7 @@ namespace Tests
             }
         }
 
-        /// <summary>Job 25: pooled effects taken, placed facing the camera, emitting, coloured by the stage, returned and emitting again.</summary>
+        /// <summary>Job 25: pooled effects taken, placed facing the camera, emitting, coloured by the stage, returned (at the latest after their time limit) and emitting again.</summary>
         [Fact]
         public void EffectsAreTakenFromThePoolPlacedAndReturned()
         {
@@ -52,14 +52,14 @@ namespace Tests
                          "show CargoGenerateFX#0 Renderer sortingLayerName\nframes 100\nshow CargoGenerateFX#0 Transform position\nframes 150\n" +
                          "trigger enter Minecart Goal\nframes 20\nshow CargoExportFX#0 ParticleSystem particles\nframes 50\n" +
                          "show PlayerStageClearFX ParticleSystem particles\nmessage DebugManager AddCargo\nframes 10\nshow CargoGenerateFX#0 ParticleSystem particleCount\n" +
-                         "frames 60\ntap RetryButton\nframes 250\ntrigger enter Minecart Goal\nframes 70\nshow PlayerStageClearFX ParticleSystem particleCount\n");
+                         "frames 60\nshow CargoGenerateFX#0 ParticleSystem particleCount\ntap RetryButton\nframes 250\ntrigger enter Minecart Goal\nframes 70\nshow PlayerStageClearFX ParticleSystem particleCount\n");
                 string[] shown = play.Shown;
                 Assert.Equal(new[] { "11", "9", "(0.0, 0.0, 1.0)", "ParticleFX", "error: no object CargoGenerateFX#0" }, shown.Take(5));
                 Assert.Contains("color=RGBA(0.77, 0.88, 1.00, 1.00)", shown[5]);
                 Assert.DoesNotContain("color=RGBA(1.00, 1.00, 1.00, 1.00)", shown[5]);
                 Assert.Contains("velocity=(5.0, 0.0, 0.0),size=1,rotation=139.5", shown[6]);
                 Assert.Contains("velocity=(3.5, 3.5, 0.0),size=1,rotation=94.5", shown[6]);
-                Assert.Equal(new[] { "10", "13" }, shown.Skip(7));
+                Assert.Equal(new[] { "10", "error: no object CargoGenerateFX#0", "13" }, shown.Skip(7));
             }
         }
 

@@ -81,7 +81,7 @@ namespace Tests
             }
         }
 
-        /// <summary>Job 20: on iPhone, another app's music mutes the music, headphones out mute all, a volume change after unmutes, resume waits 15 frames.</summary>
+        /// <summary>Job 20: on iPhone, another app's music mutes the music, headphones out mute all, a volume change or headphones in after unmute, resume waits 15 frames.</summary>
         [Fact]
         public void IosSoundEnvironmentFollowsTheDevice()
         {
@@ -89,8 +89,9 @@ namespace Tests
             {
                 const string vol = "frames 2\nshow m00_title_neon_intro_loop_sus AudioSource volume\nshow SE SEManager SystemMute\n";
                 play.Run(Play.ToStageSelect + "frames 40\nios music 1\n" + vol + "ios music 0\n" + vol + "ios headphones 1\n" + vol + "ios headphones 0\n" + vol +
-                         "ios volume 0.9\n" + vol + "background\n" + vol + "foreground\nframes 13\n" + vol + "frames 2\n" + vol, "iPhone");
-                Assert.Equal(new[] { "0", "False", "1", "False", "1", "False", "0", "True", "1", "False", "0", "False", "0", "False", "1", "False" }, play.Shown);
+                         "ios volume 0.9\n" + vol + "background\n" + vol + "foreground\nframes 13\n" + vol + "frames 2\n" + vol +
+                         "ios headphones 1\nframes 2\nios headphones 0\nframes 2\nios headphones 1\nframes 2\nios music 1\n" + vol + "ios music 0\n" + vol, "iPhone");
+                Assert.Equal(new[] { "0", "False", "1", "False", "1", "False", "0", "True", "1", "False", "0", "False", "0", "False", "1", "False", "0", "False", "1", "False" }, play.Shown);
             }
         }
 
@@ -133,7 +134,7 @@ namespace Tests
             }
         }
 
-        /// <summary>Job 22: the message with stage, shown total and perfect or not goes to the Android share intent.</summary>
+        /// <summary>Job 22: the message with stage, shown total and perfect or not goes to the Android share intent; the iPhone has no such intent.</summary>
         [Fact]
         public void ShareSendsTheResultToTheShareIntent()
         {
@@ -148,6 +149,9 @@ namespace Tests
                 Assert.Equal("bridge: com.unity3d.player.UnityPlayer.currentActivity.startActivity(android.content.Intent)", bridge[3]);
                 play.Run(Play_ + "trigger enter Minecart Goal\nframes 120\ntap ShareButton\n");
                 Assert.Contains(play.Lines, x => x.Contains("ステージ1でPERFECTスコア4600点"));
+                play.Run(Play_ + "trigger enter Minecart Goal\nframes 120\ntap ShareButton\n", "iPhone");
+                Assert.DoesNotContain(play.Lines, x => x.Contains("android.content.Intent"));
+                Assert.DoesNotContain("exception", play.Errors);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Tests
         }
 
         [Fact]
-        public void LauncherTimerKindsEndHoldLoopAndCarryOver()
+        public void LauncherTimerKindsEndHoldLoopCarryOverAndTurnBack()
         {
             Time.deltaTime = 0.4f;
             var normal = new submit.GameTimer(1f);
@@ -32,6 +32,12 @@ namespace Tests
             var smooth = new submit.GameTimer(1f, submit.GameTimer.TYPE.LOOP_SMOOTH);
             Assert.Equal(new[] { false, false, true, false }, Steps(smooth.Update, 4));
             Assert.Equal(0.6f, smooth.leftTime, 3);
+
+            var pingPong = new submit.GameTimer(1f, submit.GameTimer.TYPE.LOOP_PINGPONG);
+            Assert.Equal(new[] { false, false, true, false, false }, Steps(pingPong.Update, 5));
+            Assert.Equal(0.2f, pingPong.timeRate, 3);
+            Assert.Equal(new[] { true, false }, Steps(pingPong.Update, 2));
+            Assert.Equal(0.4f, pingPong.timeRate, 3);
 
             var zero = new submit.GameTimer(0f, submit.GameTimer.TYPE.ONE_SHOT);
             Assert.Equal(new[] { true, false }, Steps(zero.Update, 2));
