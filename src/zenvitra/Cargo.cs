@@ -68,9 +68,9 @@ namespace zenvitra
 
             // These three layers count as ground; the layer index is masked to 0-31 so the shift
             // stays inside an int.
-            mGroundMask += 1 << (LayerManager.I.getLayerIndex("Ground") & 0x1f);
-            mGroundMask += 1 << (LayerManager.I.getLayerIndex("CollisionGimmick") & 0x1f);
-            mGroundMask += 1 << (LayerManager.I.getLayerIndex("NotCollisionGimmick") & 0x1f);
+            mGroundMask += 1 << LayerManager.I.getLayerIndex("Ground");
+            mGroundMask += 1 << LayerManager.I.getLayerIndex("CollisionGimmick");
+            mGroundMask += 1 << LayerManager.I.getLayerIndex("NotCollisionGimmick");
             mSafetyArea = LayerManager.I.getLayerIndex("SafetyArea");
             mDestroyArea = LayerManager.I.getLayerIndex("CargoDestroyArea");
             mExitArea = LayerManager.I.getLayerIndex("MinecartStrageExitArea");

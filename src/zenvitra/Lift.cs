@@ -113,9 +113,9 @@ namespace zenvitra
             mRigidbody.drag = AirDrag;
 
             //layerMask取得
-            layerMask += (1 << (LayerManager.I.getLayerIndex("Player") & 31));
-            // Both layers are added into one mask. The & 31 keeps the shift inside a 32-bit int.
-            layerMask += (1 << (LayerManager.I.getLayerIndex("Wheel") & 31));
+            layerMask += (1 << LayerManager.I.getLayerIndex("Player"));
+            // Both layers are added into one mask.
+            layerMask += (1 << LayerManager.I.getLayerIndex("Wheel"));
         }
         
         // Update is called once per frame

@@ -75,9 +75,9 @@ namespace zenvitra
 			
 			// Each layer index is masked to 0-31 so the shift gives one bit of a 32-bit layer
 			// mask.
-			this.mGroundLayerMask += 1 << (LayerManager.I.getLayerIndex( "Ground" ) & 31);
-			this.mGimmickLayerMask += 1 << (LayerManager.I.getLayerIndex( "CollisionGimmick" ) & 31);
-			this.mGimmickLayerMask += 1 << (LayerManager.I.getLayerIndex( "NotCollisionGimmick" ) & 31);
+			this.mGroundLayerMask += 1 << LayerManager.I.getLayerIndex( "Ground" );
+			this.mGimmickLayerMask += 1 << LayerManager.I.getLayerIndex( "CollisionGimmick" );
+			this.mGimmickLayerMask += 1 << LayerManager.I.getLayerIndex( "NotCollisionGimmick" );
 		}
 
 		public float cartSEInterval;

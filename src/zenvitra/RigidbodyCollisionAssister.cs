@@ -17,8 +17,8 @@ namespace zenvitra
         void Start()
         {
             mOldPosition = transform.position;
-            mGroundMask += 1 << (LayerManager.I.getLayerIndex("Ground") & 0x1f);
-            mGroundMask += 1 << (LayerManager.I.getLayerIndex("CollisionGimmick") & 0x1f);
+            mGroundMask += 1 << LayerManager.I.getLayerIndex("Ground");
+            mGroundMask += 1 << LayerManager.I.getLayerIndex("CollisionGimmick");
         }
 
         void FixedUpdate()

@@ -26,7 +26,7 @@ namespace zenvitra
         // Use this for initialization
         void Start () {
             // マスク
-            mMask += (1 << (LayerManager.I.getLayerIndex( "NotCollisionGimmick" ) & 31));
+            mMask += (1 << LayerManager.I.getLayerIndex( "NotCollisionGimmick" ));
 
             // セット
             this.mParentRigidbody = mPlayer.rigidbody;
