@@ -97,7 +97,7 @@ namespace submit
 		{
 			Debug.Log("PopupWIndow : DisplayWindow");
 			// This entry applies only after the user picked "later".
-			if (mState != 1)
+			if (mState != (int)STATE.LATE_POPUP)
 			{
 				return;
 			}
@@ -117,7 +117,7 @@ namespace submit
 		{
 			Debug.Log("PopupWIndow : DisplayWindowHighScore");
 			// The high-score entry applies only before any choice has been made.
-			if (mState != 0)
+			if (mState != (int)STATE.FIRST)
 			{
 				return;
 			}
@@ -178,13 +178,13 @@ namespace submit
 				return;
 			}
 			PopupUtility.RESULT result = PopupUtility.getResult();
-			switch ((int)result)
+			switch (result)
 			{
 				// まだOKもボタンも押していない
-				case -1:
+				case PopupUtility.RESULT.STAY:
 					break;
-				case 0:
-					// Guards against opening the URL twice if the result stays 0 across frames.
+				case PopupUtility.RESULT.YES:
+					// Guards against opening the URL twice if the result stays YES across frames.
 					if (isPressYes)
 					{
 						return;
@@ -197,12 +197,12 @@ namespace submit
 					mState = (int)STATE.NO_POPUP_FOREVER;
 					PlayerPrefs.SetInt(STATE_KEY, mState);
 					break;
-				case 1:
+				case PopupUtility.RESULT.NO:
 					mIsPopup = false;
 					mState = (int)STATE.LATE_POPUP;
 					PlayerPrefs.SetInt(STATE_KEY, mState);
 					break;
-				case 2:
+				case PopupUtility.RESULT.NOT_DISPLAY_NEXT:
 					mIsPopup = false;
 					mState = (int)STATE.NO_POPUP_FOREVER;
 					PlayerPrefs.SetInt(STATE_KEY, mState);
