@@ -195,7 +195,7 @@ namespace zenvitra
         {
             foreach (GameObject i in mGeneratedCargo)
             {
-                i.collider.enabled = true; ;
+                i.collider.enabled = true;
             }
             mGeneratedCargo.Clear();
         }

@@ -144,7 +144,7 @@ namespace zenvitra
                     if(!IsSpread)
                         elem.rigidbody.velocity = -mRigidbody.velocity;
                     else
-                        elem.rigidbody.velocity = -mRigidbody.velocity / (float)Partner.Length;
+                        elem.rigidbody.velocity = -mRigidbody.velocity / Partner.Length;
                 }
             }
         }

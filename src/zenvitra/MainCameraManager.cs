@@ -209,7 +209,7 @@ namespace zenvitra
 			Vector3 local = mInCameraGravity.normalized;
 			// Subtracting the tilt's own down angle and 90 degrees gives the relative angle in
 			// radians.
-			return Mathf.Atan2( local.y, local.x )-Mathf.Atan2( -mTilt.up.y, -mTilt.up.x )-1.5707964f;
+			return Mathf.Atan2( local.y, local.x )-Mathf.Atan2( -mTilt.up.y, -mTilt.up.x )-Mathf.PI/2;
 		}
 
 		public Vector3 getCameraDown()

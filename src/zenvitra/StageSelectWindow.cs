@@ -58,7 +58,7 @@ namespace zenvitra
             stageMeshObj.SetActive(true);
             // パーフェクト表示初期化
             string key = PrefKeys.RankingPerfect + stageNumber.ToString();
-            bool isPerfect = PlayerPrefs.GetInt(key, PrefKeys.IntFalse) == PrefKeys.IntTrue; ;
+            bool isPerfect = PlayerPrefs.GetInt(key, PrefKeys.IntFalse) == PrefKeys.IntTrue;
             perfectSpriteRenderer.enabled = isPerfect;
         }
 
