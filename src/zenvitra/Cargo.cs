@@ -66,8 +66,7 @@ namespace zenvitra
             // denominator for the perfect and bonus checks until Init runs again.
             maxCargo++;
 
-            // These three layers count as ground; the layer index is masked to 0-31 so the shift
-            // stays inside an int.
+            // These three layers count as ground.
             mGroundMask += 1 << LayerManager.I.getLayerIndex("Ground");
             mGroundMask += 1 << LayerManager.I.getLayerIndex("CollisionGimmick");
             mGroundMask += 1 << LayerManager.I.getLayerIndex("NotCollisionGimmick");

@@ -73,8 +73,7 @@ namespace zenvitra
 			Sound.SE.PlayByOrder(Sound.SEList.MINECART_RUN, this.transform.position, -1);
 			Sound.SE.SetVolume(Sound.SEList.MINECART_RUN, 0);
 			
-			// Each layer index is masked to 0-31 so the shift gives one bit of a 32-bit layer
-			// mask.
+			// Each layer index gives one bit of a 32-bit layer mask.
 			this.mGroundLayerMask += 1 << LayerManager.I.getLayerIndex( "Ground" );
 			this.mGimmickLayerMask += 1 << LayerManager.I.getLayerIndex( "CollisionGimmick" );
 			this.mGimmickLayerMask += 1 << LayerManager.I.getLayerIndex( "NotCollisionGimmick" );
